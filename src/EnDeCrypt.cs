@@ -28,18 +28,20 @@ namespace Encrypter_Trial_
 
             //암호화
             ICryptoTransform encrypt = aes_2.CreateEncryptor(aes_2.Key, aes_2.IV);
-            FileStream saveFile = new FileStream(saveFilePath, FileMode.Create);
-            CryptoStream cs = new CryptoStream(saveFile, encrypt, CryptoStreamMode.Write);
-            FileStream inputFiles = new FileStream(inputFile, FileMode.Open);
-            int data;
-            while ((data = inputFiles.ReadByte()) != -1)
+            using (FileStream saveFile = new FileStream(saveFilePath, FileMode.Create))
+            using (CryptoStream cs = new CryptoStream(saveFile, encrypt, CryptoStreamMode.Write))
+            using (FileStream inputFiles = new FileStream(inputFile, FileMode.Open))
             {
-                cs.WriteByte((byte)data);
+                int data;
+                while ((data = inputFiles.ReadByte()) != -1)
+                {
+                    cs.WriteByte((byte)data);
+                }
+                //닫기
+                inputFiles.Close();
+                cs.Close();
+                saveFile.Close();
             }
-            //닫기
-            inputFiles.Close();
-            cs.Close();
-            saveFile.Close();
         }
 
         public string SVEncrypt(string licenseText, string pwd, string vc)
@@ -90,17 +92,20 @@ namespace Encrypter_Trial_
                 Mode = CipherMode.CBC
             };
             //복호화
-            MemoryStream ms = new MemoryStream(cipherText);
-            CryptoStream cs = new CryptoStream(ms, aes_2.CreateDecryptor(), CryptoStreamMode.Read);
-            StreamReader reader = new StreamReader(cs);
-            string plainText = reader.ReadToEnd();
-            //닫기
-            reader.Close();
-            cs.Close();
-            ms.Close();
-            aes_2.Dispose();
+            using (aes_2)
+            using (MemoryStream ms = new MemoryStream(cipherText))
+            using (CryptoStream cs = new CryptoStream(ms, aes_2.CreateDecryptor(), CryptoStreamMode.Read))
+            using (StreamReader reader = new StreamReader(cs))
+            {
+                string plainText = reader.ReadToEnd();
+                //닫기
+                reader.Close();
+                cs.Close();
+                ms.Close();
+                aes_2.Dispose();
 
-            return plainText;
+                return plainText;
+            }
         }
 
         private Rfc2898DeriveBytes GenerateVector(string vcstr)
