@@ -46,8 +46,6 @@ namespace Encrypter_Trial_
 
         public string SVEncrypt(string licenseText, string pwd, string vc)
         {
-            string licenseKey = null;
-
             using (var aes_2 = new RijndaelManaged())
             {
                 var keystr = GenerateKey(pwd);
@@ -73,9 +71,8 @@ namespace Encrypter_Trial_
                     encrypted = mso.ToArray();
                 }
                 //암호화된 바이트 배열을 문자열로 변환하여 반환
-                licenseKey = Convert.ToBase64String(encrypted);
+                return Convert.ToBase64String(encrypted);
             }
-            return licenseKey;
         }
 
         public string KeyDecrypt(byte[] cipherText, string pd, string vr)
